@@ -117,8 +117,8 @@ namespace Aspose.Words
             CT_Body body = target.Document.body;
             body.Items = new ArrayList(Sections.SelectMany(section => section.Items).ToList());
             body.ItemsElementName = Sections.SelectMany(section => section.Names).ToList();
-            // The document ends with its last section, so that section's properties become the body's.
-            if (body.Items.Count > 0 && body.Items[body.Items.Count - 1] is CT_P last && last.pPr?.sectPr != null)
+            // When the last section kept ends at a section break, that break's properties become the body's.
+            if (Sections.LastOrDefault()?.Items.LastOrDefault() is CT_P last && last.pPr?.sectPr != null)
             {
                 body.sectPr = last.pPr.sectPr;
                 last.pPr.sectPr = null;
