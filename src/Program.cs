@@ -616,8 +616,13 @@ namespace ConsoleApp1
         {
             try
             {
-                Workbook workbook = new Workbook(inputPath);
+                // An encrypted workbook opens only with its password.
+                Aspose.Cells.LoadOptions loadOptions = new Aspose.Cells.LoadOptions();
+                loadOptions.Password = password;
+                Workbook workbook = new Workbook(inputPath, loadOptions);
                 workbook.Unprotect(password);
+                // Clearing the password saves the workbook without encryption.
+                workbook.Settings.Password = null;
                 workbook.Save(outPath);
             }
             catch (Exception ex)

@@ -21,34 +21,41 @@ namespace Aspose.Cells
         public string Password { get; set; }
     }
 
+    public class LoadOptions
+    {
+        /// <summary>The password that opens an encrypted workbook.</summary>
+        public string Password { get; set; }
+    }
+
     public class Workbook
     {
-        private readonly string path;
-        private ExcelPackage package;
+        private readonly ExcelPackage package;
 
-        public Workbook(string path)
+        public Workbook(string path) : this(path, new LoadOptions())
         {
-            this.path = path;
+        }
+
+        /// <summary>Opens the file; an encrypted one needs the right password, and keeps it in Settings.</summary>
+        public Workbook(string path, LoadOptions options)
+        {
+            string extension = Path.GetExtension(path).ToLower();
+            byte[] data = File.ReadAllBytes(path);
+            if (extension != ".xlsx")
+            {
+                data = Office.ToBytes(data, extension, "xlsx");
+            }
+            MemoryStream xlsx = new MemoryStream(data);
+            // An xlsx that is not encrypted is a zip file, which starts with "PK"; its password is not needed.
+            bool encrypted = data.Length > 0 && data[0] != 'P';
+            package = encrypted && options.Password != null ? new ExcelPackage(xlsx, options.Password) : new ExcelPackage(xlsx);
+            Settings.Password = encrypted ? options.Password : null;
         }
 
         public WorkbookSettings Settings { get; } = new WorkbookSettings();
 
-        // The file is read when first needed, so that a password-protected one can be opened by Unprotect.
-        private ExcelPackage Package => package ??= Open(null);
-
-        private ExcelPackage Open(string password)
-        {
-            string extension = Path.GetExtension(path).ToLower();
-            byte[] data = File.ReadAllBytes(path);
-            MemoryStream xlsx = new MemoryStream(extension == ".xlsx" ? data : Office.ToBytes(data, extension, "xlsx"));
-            return password == null ? new ExcelPackage(xlsx) : new ExcelPackage(xlsx, password);
-        }
-
-        /// <summary>Opens the file with the password (a wrong one fails) and lifts the workbook's protection.</summary>
+        /// <summary>Lifts the workbook's structure and window protection.</summary>
         public void Unprotect(string password)
         {
-            package = Open(password);
-            package.Encryption.IsEncrypted = false;
             package.Workbook.Protection.LockStructure = false;
             package.Workbook.Protection.LockWindows = false;
         }
@@ -57,17 +64,18 @@ namespace Aspose.Cells
         {
             if (Settings.Password == null)
             {
-                Package.SaveAs(new FileInfo(path));
+                package.Encryption.IsEncrypted = false;
+                package.SaveAs(new FileInfo(path));
             }
             else
             {
-                Package.SaveAs(new FileInfo(path), Settings.Password);
+                package.SaveAs(new FileInfo(path), Settings.Password);
             }
         }
 
         public void Save(string path, SaveFormat format)
         {
-            Office.Convert(Package.GetAsByteArray(), ".xlsx", "pdf", path);
+            Office.Convert(package.GetAsByteArray(), ".xlsx", "pdf", path);
         }
     }
 }
