@@ -40,7 +40,7 @@ namespace ConsoleApp1
             }
             // The output directory is created up front because several commands write their files
             // next to outPath rather than to it.
-            string dir = Path.GetDirectoryName(outPath);
+            string dir = Path.GetDirectoryName(Path.GetFullPath(outPath));
             if (!Directory.Exists(dir))
             {
                 Directory.CreateDirectory(dir);
@@ -254,7 +254,7 @@ namespace ConsoleApp1
             string outFileName = Path.GetFileNameWithoutExtension(inputPath);
             // Only the directory of outPath is kept. The images are named by page number instead,
             // e.g. "3.png".
-            outPath = Path.GetDirectoryName(outPath);
+            outPath = Path.GetDirectoryName(Path.GetFullPath(outPath));
             // 建立图片规则
             Resolution resolution = new Resolution(400);
             PngDevice pngDevice = new PngDevice(resolution);
@@ -296,7 +296,7 @@ namespace ConsoleApp1
             // The page selection and login limit decide which pages are scanned for images.
             Document pdfDocument = backDocument(inputPath, pagesStr);
             string outFileName = Path.GetFileNameWithoutExtension(inputPath);
-            outPath = Path.GetDirectoryName(outPath);
+            outPath = Path.GetDirectoryName(Path.GetFullPath(outPath));
             try
             {
                 for (int pageCount = 1; pageCount <= pdfDocument.Pages.Count; pageCount++)
@@ -356,7 +356,7 @@ namespace ConsoleApp1
             // two files.
             Document pdfDocument = backDocument(inputPath, "");
             string outFileName = Path.GetFileNameWithoutExtension(inputPath);
-            outPath = Path.GetDirectoryName(outPath);
+            outPath = Path.GetDirectoryName(Path.GetFullPath(outPath));
             try
             {
                 for (int pageCount = 1; pageCount <= pdfDocument.Pages.Count; pageCount++)

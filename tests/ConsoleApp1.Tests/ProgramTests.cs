@@ -312,6 +312,18 @@ namespace ConsoleApp1.Tests
                     }
                 }
             }
+            // An OUTPUT with no folder part means the current folder.
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Directory.CreateDirectory(P("here")).FullName;
+            try
+            {
+                Run("convertImages_txj", "true", a, "x.png");
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
+            Assert.True(File.Exists(P("here/2.png")));
         }
 
         [Fact]
