@@ -263,9 +263,13 @@ namespace ConsoleApp1
             JpegDevice jpegDevice = new JpegDevice(resolution);
             try
             {
+                if (extension != "png" && extension != "jpg" && extension != "jpeg" && extension != "bmp" && extension != "gif")
+                {
+                    Console.WriteLine("该扩展不支持！");
+                    return;
+                }
                 for (int pageCount = 1; pageCount <= pdfDocument.Pages.Count; pageCount++)
                 {
-                    // The output file is created before the extension is checked.
                     using (FileStream imageStream = new FileStream(outPath + "/" + pageCount + "." + extension, FileMode.Create))
                     {
                         if (extension == "png")
@@ -464,6 +468,7 @@ namespace ConsoleApp1
                     System.Drawing.Image img = System.Drawing.Image.FromFile(inputPath);
                     int height = img.Height;
                     int weight = img.Width;
+                    img.Dispose();
                     Document doc = new Document();
                     Page page = doc.Pages.Add();
                     Aspose.Pdf.Image img1 = new Aspose.Pdf.Image();
