@@ -384,19 +384,19 @@ namespace ConsoleApp1
         /// </summary>
         /// <param name="inputPath"></param>
         /// <param name="outPath"></param>
-        /// <param name="pageIdStr2"></param>
-        public static void splitPdfPages(string inputPath, string outPath, string pageIdStr2)
+        /// <param name="pageIdStr"></param>
+        public static void splitPdfPages(string inputPath, string outPath, string pageIdStr)
         {
             // The page numbers are 1-based and comma separated. They index the document returned
             // by backDocument, which holds only two pages for a user who is not logged in.
-            string[] pageIds2 = pageIdStr2.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] pageIds = pageIdStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             Document pdfDocument = backDocument(inputPath, "");
-            Page[] pages = new Page[pageIds2.Length];
+            Page[] pages = new Page[pageIds.Length];
             try
             {
-                for (int pageCount = 0; pageCount < pageIds2.Length; pageCount++)
+                for (int pageCount = 0; pageCount < pageIds.Length; pageCount++)
                 {
-                    int i = int.Parse(pageIds2[pageCount]);
+                    int i = int.Parse(pageIds[pageCount]);
                     pages[pageCount] = (Page)pdfDocument.Pages[i];
                 }
                 Document newDocument = new Document()
@@ -467,22 +467,22 @@ namespace ConsoleApp1
                 {
                     System.Drawing.Image img = System.Drawing.Image.FromFile(inputPath);
                     int height = img.Height;
-                    int weight = img.Width;
+                    int width = img.Width;
                     img.Dispose();
                     Document doc = new Document();
                     Page page = doc.Pages.Add();
-                    Aspose.Pdf.Image img1 = new Aspose.Pdf.Image();
-                    img1.File = inputPath;
+                    Aspose.Pdf.Image pdfImage = new Aspose.Pdf.Image();
+                    pdfImage.File = inputPath;
                     // The page is sized to the image's pixel count, and the four margins below are
                     // set to zero, so the image fills the page. For example, an 800x600 image
                     // gives an 800 wide, 600 high page.
                     page.PageInfo.Height = height;
-                    page.PageInfo.Width = weight;
+                    page.PageInfo.Width = width;
                     page.PageInfo.Margin.Bottom = 0;
                     page.PageInfo.Margin.Top = 0;
                     page.PageInfo.Margin.Right = 0;
                     page.PageInfo.Margin.Left = 0;
-                    page.Paragraphs.Add(img1);
+                    page.Paragraphs.Add(pdfImage);
                     doc.Save(outPath);
                 }
 
