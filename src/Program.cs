@@ -251,7 +251,6 @@ namespace ConsoleApp1
         {
             // The page selection and login limit apply before rendering.
             Document pdfDocument = backDocument(inputPath, pagesStr);
-            string outFileName = Path.GetFileNameWithoutExtension(inputPath);
             // Only the directory of outPath is kept. The images are named by page number instead,
             // e.g. "3.png".
             outPath = Path.GetDirectoryName(Path.GetFullPath(outPath));
@@ -299,7 +298,6 @@ namespace ConsoleApp1
         {
             // The page selection and login limit decide which pages are scanned for images.
             Document pdfDocument = backDocument(inputPath, pagesStr);
-            string outFileName = Path.GetFileNameWithoutExtension(inputPath);
             outPath = Path.GetDirectoryName(Path.GetFullPath(outPath));
             try
             {
@@ -335,7 +333,6 @@ namespace ConsoleApp1
         public static void extractPdfText(string inputPath, string outPath, string pagesStr = "")
         {
             Document pdfDocument = backDocument(inputPath, pagesStr);
-            string outFileName = Path.GetFileNameWithoutExtension(inputPath);
             try
             {
                 TextAbsorber textAbsorber = new TextAbsorber();
@@ -359,13 +356,12 @@ namespace ConsoleApp1
             // This goes through backDocument, so a user who is not logged in is split into at most
             // two files.
             Document pdfDocument = backDocument(inputPath, "");
-            string outFileName = Path.GetFileNameWithoutExtension(inputPath);
             outPath = Path.GetDirectoryName(Path.GetFullPath(outPath));
             try
             {
                 for (int pageCount = 1; pageCount <= pdfDocument.Pages.Count; pageCount++)
                 {
-                    Page newPage = (Page)pdfDocument.Pages[pageCount];
+                    Page newPage = pdfDocument.Pages[pageCount];
                     Document newDocument = new Document();
                     newDocument.Pages.Add(newPage);
                     // Files are named by page position, e.g. "1.pdf" and "2.pdf", in the directory
@@ -397,7 +393,7 @@ namespace ConsoleApp1
                 for (int pageCount = 0; pageCount < pageIds.Length; pageCount++)
                 {
                     int i = int.Parse(pageIds[pageCount]);
-                    pages[pageCount] = (Page)pdfDocument.Pages[i];
+                    pages[pageCount] = pdfDocument.Pages[i];
                 }
                 Document newDocument = new Document()
                 {
@@ -603,7 +599,7 @@ namespace ConsoleApp1
             {
                 Workbook workbook = new Workbook(inputPath);
                 // Setting this password makes the saved workbook require it to open.
-                workbook.Settings.Password = password; ;
+                workbook.Settings.Password = password;
                 workbook.Save(outPath);
             }
             catch (Exception ex)
@@ -715,7 +711,7 @@ namespace ConsoleApp1
                             int i = int.Parse(pageIds[pageCount]);
                             // Aspose.Pdf page collections are 1-based, so the numbers are used as
                             // given.
-                            pages[pageCount] = (Page)pdfDocument.Pages[i];
+                            pages[pageCount] = pdfDocument.Pages[i];
                         }
                         Document newDocument = new Document()
                         {
@@ -738,7 +734,7 @@ namespace ConsoleApp1
                     Page[] pages = new Page[num];
                     for (int i = 1; i <= num; i++)
                     {
-                        pages[i - 1] = (Page)pdfDocument.Pages[i];
+                        pages[i - 1] = pdfDocument.Pages[i];
                     }
                     Document newDocument = new Document()
                     {
